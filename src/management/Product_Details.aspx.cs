@@ -8,9 +8,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using DevExpress.Web.ASPxClasses;
-using DevExpress.Web;
-using BusinessLogicLayer;
 using System.Data.SqlClient;
 
 #endregion

@@ -10,13 +10,8 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using EReporting;
 using System.Web.Services;
-using EmailSending;
-using DevExpress.Data;
-using DevExpress.Data.Filtering;
 using DevExpress.Web.ASPxEditors;
 using DevExpress.Web.ASPxGridView;
-using CrystalDecisions.Shared;
-using CrystalDecisions.CrystalReports.Engine;
 using System.IO;
 
 public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using DevExpress.Web.ASPxGridView;
-using DevExpress.Data;
 
 public partial class management_frmProductIndicesNew : System.Web.UI.Page
 {

@@ -8,9 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
-using DevExpress.Web;
 using System.IO;
-using BusinessLogicLayer;
 using System.Data.OleDb;
 using ExportCSV.Classes;
 
