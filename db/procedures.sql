@@ -1,0 +1,1 @@
+-- PL/pgSQL functions for the procedures the pages call (stubs/SqlServer/README.md).

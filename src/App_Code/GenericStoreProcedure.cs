@@ -1,0 +1,44 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text;
+
+/// <summary>Stored-procedure calls whose parameters come as "name|type|size|value|kind" entries.</summary>
+public class GenericStoreProcedure
+{
+    public enum ParamDBType { String, Int, Decimal, DateTime }
+    public enum ParamType { requiredParameter, optionalParameter }
+
+    public DataSet Procedure_DataSet(string[] spData, string procedure)
+    {
+        using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConnectionDefault"]))
+        {
+            SqlCommand cmd = new SqlCommand(procedure, con);
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.CommandTimeout = 0;
+            foreach (string entry in spData)
+            {
+                string[] part = entry.Split('|');
+                ParamDBType type = (ParamDBType)Enum.Parse(typeof(ParamDBType), part[1]);
+                SqlDbType dbType = type == ParamDBType.Int ? SqlDbType.Int : type == ParamDBType.Decimal ? SqlDbType.Decimal : type == ParamDBType.DateTime ? SqlDbType.DateTime : SqlDbType.VarChar;
+                SqlParameter p = cmd.Parameters.Add("@" + part[0], dbType, Convert.ToInt32(part[2]));
+                p.Value = part[3] == "" && part[4] == ParamType.optionalParameter.ToString() ? DBNull.Value : (object)part[3];
+            }
+            DataSet ds = new DataSet();
+            new SqlDataAdapter(cmd).Fill(ds);
+            return ds;
+        }
+    }
+
+    /// <summary>The call as the text an operator could run.</summary>
+    public string PrepareExecuteSpContent(string[] spData, string procedure)
+    {
+        StringBuilder text = new StringBuilder("exec " + procedure);
+        for (int i = 0; i < spData.Length; i++)
+        {
+            string[] part = spData[i].Split('|');
+            text.Append(i == 0 ? " " : ", ").Append("@" + part[0] + "='" + part[3].Replace("'", "''") + "'");
+        }
+        return text.ToString();
+    }
+}
