@@ -12,3 +12,9 @@ insert into tbl_master_globalsettings values ('1', 'GS_DEBUGSTATE', 0), ('4', 'G
 insert into master_productindices (productindices_name, productindices_exchange, productindices_description) values
     ('NIFTY 50', 'NSE', 'The 50 largest companies listed on NSE'), ('NIFTY BANK', 'NSE', 'Banking stocks'),
     ('SENSEX', 'BSE', 'The 30 largest companies listed on BSE');
+insert into master_cdslbusinesspartner values ('12010600', 2, 'Sample Depository Participant', 'Mumbai'),
+    ('12010700', 3, 'Second Participant', 'Kolkata'), ('CH000001', 1, 'Clearing House One', 'Mumbai'),
+    ('CM000005', 5, 'Clearing Member Five', 'Delhi'), ('RTA00006', 6, 'Registrar Six', 'Chennai');
+insert into tbl_master_contact values ('C0001', 'Asha', null, 'Rao', 1), ('C0002', 'Vikram', null, 'Shah', 2);
+insert into tbl_master_groupmaster (gpm_type, gpm_description) values ('Family', 'Rao Family'), ('Family', 'Shah Family'),
+    ('Relationship Manager', 'RM North'), ('Relationship Manager', 'RM South');

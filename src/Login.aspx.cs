@@ -71,7 +71,8 @@ public partial class Login : System.Web.UI.Page
 
     protected void ddlClient_SelectedIndexChanged(object sender, EventArgs e)
     {
-        if (ddlClient.SelectedItem != null) Session["KeyVal_InternalID"] = ddlClient.SelectedValue;
+        // The client-group page reads it as KeyVal_InternalID, or as InternalId when opened from another form.
+        if (ddlClient.SelectedItem != null) Session["KeyVal_InternalID"] = Session["InternalId"] = ddlClient.SelectedValue;
     }
 
     /// <summary>Leaves the chosen date's trades in Session["ImportDetails"] for the review page.</summary>

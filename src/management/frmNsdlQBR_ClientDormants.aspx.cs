@@ -364,9 +364,10 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
         // result set in place.
         this.ViewState["dSet"] = null;
 
-        // objDs is a field shared within the request; its tables are cleared so Fill does not add
-        // rows to tables left over from the bind that already ran in Page_Load.
+        // objDs and objDs1 are fields shared within the request; their tables are cleared so Fill does
+        // not add rows to tables left over from the bind that already ran in Page_Load.
         objDs.Tables.Clear();
+        objDs1.Tables.Clear();
         int tot_rows = 0;
 
         using (SqlConnection myConnection = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]))

@@ -1,0 +1,8 @@
+-- Rows the tests use, each test its own. Dates are relative to today so the tests keep working.
+-- Dormant accounts: 3 dormant NSDL clients (one with an old transaction), one active; 1 CDSL.
+insert into master_nsdlclients values ('IN30000001', 'IN300000', 'Dormant One', 1), ('IN30000002', 'IN300000', 'Active Two', 1),
+    ('IN30000003', 'IN300000', 'Dormant Three', 2), ('IN30000004', 'IN300000', 'Dormant Four', 1);
+insert into trans_nsdltransaction values ('IN30000002', current_date - 10), ('IN30000003', current_date - 400);
+insert into trans_nsdlholding values ('IN30000001', current_date - 1, 1500.50), ('IN30000001', current_date - 30, 99);
+insert into master_cdslclients values ('1201060000000001', 'Cdsl Dormant', 1);
+insert into trans_cdslholding values ('1201060000000001', current_date - 2, 700), ('1201060000000001', current_date - 40, 5);
