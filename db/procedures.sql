@@ -132,3 +132,86 @@ begin
         and comexchangetrades_tradedate = tradedate::date order by 1;
     return next c;
 end $$;
+
+-- The company's DP accounts that the page's criteria (a WHERE text, run as written) selects. ID is
+-- id~company~dpid~type~clientid~exchange segment.
+create function fetch_accountname(criteria varchar) returns table("ShortName" varchar, "ID" varchar) language plpgsql as $$
+begin
+    return query execute 'select dpaccounts_shortname, concat_ws(''~'', dpaccounts_id, coalesce(dpaccounts_companyid, ''''),
+        coalesce(dpaccounts_dpid, ''''), coalesce(dpaccounts_accounttype, ''''), coalesce(dpaccounts_clientid, ''''),
+        coalesce(dpaccounts_exchangesegmentid, 0))::varchar from master_dpaccounts ' || criteria || ' order by dpaccounts_shortname';
+end $$;
+
+-- Routines live now for the company and segment, among those flagged Y in Param (Y~N~... by routine number).
+create function report_checkcurrentactivity(companyid varchar, segment varchar, param varchar, createuser varchar)
+returns table("Routine" varchar, "User" varchar, "Started" timestamp) language sql as $$
+    select ca_routinename, ca_user, ca_starttime from tbl_trans_currentactivity
+    where ca_companyid = companyid and ca_segment = segment and split_part(param, '~', ca_routine) = 'Y' $$;
+
+-- Settlements traded up to ForDate whose bill is not generated (cursor 1) or not proper (cursor 2).
+create function report_missingbills(companyid varchar, segment varchar, fordate varchar, finyear varchar)
+returns setof refcursor language plpgsql as $$
+declare missing refcursor := 'missing'; improper refcursor := 'improper';
+begin
+    create temp table settled on commit drop as
+    select distinct comexchangetrades_settlementnumber as number, comexchangetrades_settlementtype as type
+    from trans_comexchangetrades where comexchangetrades_companyid = companyid
+        and comexchangetrades_segment = split_part(segment, '~', 1) and comexchangetrades_settlementnumber is not null
+        and comexchangetrades_tradedate <= fordate::timestamp;
+    open missing for select number as "Settlement No", type as "Type" from settled s where not exists (select 1 from trans_bills
+        where bills_companyid = companyid and bills_segment = split_part(segment, '~', 1) and bills_finyear = finyear
+        and bills_settlementnumber = s.number and bills_settlementtype = s.type) order by 1, 2;
+    return next missing;
+    open improper for select number as "Settlement No", type as "Type" from settled s join trans_bills
+        on bills_settlementnumber = s.number and bills_settlementtype = s.type where bills_companyid = companyid
+        and bills_segment = split_part(segment, '~', 1) and bills_finyear = finyear and bills_isproper = 'N' order by 1, 2;
+    return next improper;
+end $$;
+
+-- Each client's stock held in the chosen own account on the payout date, filtered by client and scrip
+-- ('ALL' or lists), by branch or group, and by the user's branch hierarchy.
+create function report_deliveryprocessing(finyear varchar, companyid varchar, segmentid varchar, payoutdate varchar,
+    client varchar, scrip varchar, grpid varchar, grptype varchar, branchhiearchy varchar, type varchar, releaseacdetails varchar)
+returns table("CustomerID" varchar, "ClientName" text, "ISIN" varchar, "ProductID" int, "Scrip" varchar, "Quantity" numeric,
+    "ReleaseQty" numeric, "AccName" varchar, "ClientAccID" int, "OwnAccID" int) language sql as $$
+    select s.dematstocks_customerid, concat_ws(' ', cnt_firstname, cnt_middlename, cnt_lastname), s.dematstocks_isin,
+        s.dematstocks_productid, products_symbol, sum(s.dematstocks_quantity), sum(s.dematstocks_quantity),
+        dp.dpd_accountname, dp.dpd_id, s.dematstocks_ownaccountid
+    from trans_dematstocks s join tbl_master_contact on cnt_internalid = s.dematstocks_customerid
+        left join master_products on products_id = s.dematstocks_productid
+        left join lateral (select dpd_id, dpd_accountname from tbl_master_contactdpdetails
+            where dpd_cntid = s.dematstocks_customerid order by dpd_id limit 1) dp on true
+    where s.dematstocks_companyid = companyid and s.dematstocks_date <= payoutdate::timestamp
+        and s.dematstocks_ownaccountid = split_part(releaseacdetails, '~', 1)::int
+        and (client = 'ALL' or s.dematstocks_customerid = any(string_to_array(replace(client, '''', ''), ',')))
+        and (scrip = 'ALL' or s.dematstocks_productid::varchar = any(string_to_array(scrip, ',')))
+        and case when grptype = 'BRANCH' then grpid = 'ALL' or cnt_branchid::varchar = any(string_to_array(grpid, ','))
+            else exists (select 1 from tbl_trans_group where grp_contactid = segmentid || s.dematstocks_customerid
+                and grp_grouptype = grptype and (grpid = 'ALL' or grp_groupmaster::varchar = any(string_to_array(grpid, ',')))) end
+        and cnt_branchid::varchar = any(string_to_array(branchhiearchy, ','))
+    group by 1, 2, 3, 4, 5, 8, 9, 10 having sum(s.dematstocks_quantity) > 0 order by 1, 5 $$;
+
+-- Releases the rows of the page's XML (<NewDataSet><Table>CustomerID, ISIN, ProductID, Stock,
+-- DeliverTo, AccName (the client's DP account id), SourceAccID, SettlementNumber, SettlementType):
+-- one transfer a row from the own account to the client's, and the stock held lowered by it.
+create function deliveryprocessingmarginholdback(clientpayoutdata text, finyear varchar, compid varchar, segmentid varchar,
+    transferdate timestamp, createuser varchar) returns table(rows_affected int) language plpgsql as $$
+declare written int := 0; r record;
+begin
+    for r in select (xpath('/Table/CustomerID/text()', x))[1]::text as customer, (xpath('/Table/ISIN/text()', x))[1]::text as isin,
+        (xpath('/Table/ProductID/text()', x))[1]::text::int as product, (xpath('/Table/Stock/text()', x))[1]::text::numeric as stock,
+        (xpath('/Table/AccName/text()', x))[1]::text::int as target, (xpath('/Table/SourceAccID/text()', x))[1]::text::int as source,
+        (xpath('/Table/SettlementType/text()', x))[1]::text as type
+        from unnest(xpath('/NewDataSet/Table', clientpayoutdata::xml)) x
+    loop
+        insert into trans_deliverytransfers (dt_companyid, dt_finyear, dt_segmentid, dt_date, dt_type, dt_customerid,
+            dt_productid, dt_isin, dt_quantity, dt_sourceaccountid, dt_targetaccountid, dt_createuser)
+        values (compid, finyear, segmentid::int, transferdate, r.type, r.customer, r.product, r.isin, r.stock, r.source,
+            r.target, createuser);
+        insert into trans_dematstocks (dematstocks_companyid, dematstocks_ownaccountid, dematstocks_customerid,
+            dematstocks_productid, dematstocks_isin, dematstocks_date, dematstocks_quantity)
+        values (compid, r.source, r.customer, r.product, r.isin, transferdate, -r.stock);
+        written := written + 1;
+    end loop;
+    return query select written;
+end $$;

@@ -12,3 +12,22 @@ insert into trans_comexchangetrades (comexchangetrades_companyid, comexchangetra
     comexchangetrades_terminalid, comexchangetrades_customerucc, comexchangetrades_customerid, comexchangetrades_branchid)
 select 'COM001', '1', date '2026-11-20', 'T' || (n % 3), 'UCC' || n, 'C0010', case when n = 4 then null else 1 end
 from generate_series(1, 12) n;
+-- Delivery processing: margin and hold-back accounts of NSE-CM, stock of two clients; segments
+-- BSE-CM (a live routine) and NSE-FO (a settlement without bill) block Show.
+insert into tbl_master_segment values (2, 'BSE-CM'), (3, 'NSE-FO');
+insert into tbl_master_companyexchange values ('2', 'COM001', 'BSE-CM'), ('3', 'COM001', 'NSE-FO');
+insert into master_products (products_id, products_exchangesegment, products_symbol, products_series, products_isin, products_name)
+    values (901, 1, 'INFRA', 'EQ', 'INE901A01011', 'Infra Ltd'), (902, 1, 'PHARMA', 'EQ', 'INE902A01012', 'Pharma Ltd');
+insert into master_dpaccounts values (801, 'COM001', '[MRGIN]', 1, 'O', 'Margin NSE', 'IN300100', '10000001'),
+    (802, 'COM001', '[HOLDBK]', 1, null, 'Hold Back NSE', 'IN300100', '10000002'),
+    (803, 'COM001', '[MRGIN]', 1, 'C', 'Closed Margin', 'IN300100', '10000003'),
+    (804, 'COM001', '[MRGIN]', 2, 'O', 'Margin BSE', 'IN300100', '10000004'), (805, 'COM001', '[MRGIN]', 3, 'O', 'Margin FO', 'IN300100', '10000005');
+insert into tbl_master_contactdpdetails values (701, 'C0001', 'Asha Rao DP', 'IN300200', '20000001'),
+    (702, 'C0002', 'Vikram Shah DP', 'IN300200', '20000002'), (703, 'C0002', 'Vikram Shah Second DP', 'IN300200', '20000003');
+insert into trans_dematstocks (dematstocks_companyid, dematstocks_ownaccountid, dematstocks_customerid, dematstocks_productid,
+    dematstocks_isin, dematstocks_date, dematstocks_quantity) values ('COM001', 801, 'C0001', 901, 'INE901A01011', current_date - 5, 100),
+    ('COM001', 801, 'C0002', 902, 'INE902A01012', current_date - 5, 50), ('COM001', 802, 'C0002', 901, 'INE901A01011', current_date - 5, 30);
+insert into tbl_trans_currentactivity values ('COM001', '2~CM', 3, 'Obligation Processing', '1', current_date);
+insert into trans_comexchangetrades (comexchangetrades_companyid, comexchangetrades_segment, comexchangetrades_tradedate,
+    comexchangetrades_customerucc, comexchangetrades_customerid, comexchangetrades_settlementnumber, comexchangetrades_settlementtype)
+    values ('COM001', '3', current_date - 3, 'UCCFO', 'C0001', '2026999', 'N');
