@@ -16,4 +16,7 @@ stop() {
 }
 trap stop EXIT
 EXTRA_SQL=tests/data.sql "$ROOT/start.sh" || exit 1
-dotnet test "$ROOT/tests" --logger "console;verbosity=normal"
+dotnet test "$ROOT/tests" --logger "console;verbosity=normal" | tee "$RUN/test.log"
+rc=${PIPESTATUS[0]}
+echo "$(grep -oP '^\s+Passed:\s+\K\d+' "$RUN/test.log" | tail -1 || echo 0) passed, $(grep -oP '^\s+Failed:\s+\K\d+' "$RUN/test.log" | tail -1 || echo 0) failed"
+exit $rc

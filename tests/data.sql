@@ -6,12 +6,21 @@ insert into trans_nsdltransaction values ('IN30000002', current_date - 10), ('IN
 insert into trans_nsdlholding values ('IN30000001', current_date - 1, 1500.50), ('IN30000001', current_date - 30, 99);
 insert into master_cdslclients values ('1201060000000001', 'Cdsl Dormant', 1);
 insert into trans_cdslholding values ('1201060000000001', current_date - 2, 700), ('1201060000000001', current_date - 40, 5);
--- Imported trades of 2026-11-20 (NSE-CM, exch_internalid 1): review, remove, change client, paging.
+-- Imported trades (NSE-CM, exch_internalid 1): 2026-11-20 review and paging, 2026-11-21 removal,
+-- 2026-11-22 change of client.
 insert into tbl_master_contact values ('C0010', 'Trade', null, 'Client', 1), ('C0011', 'New', null, 'Owner', 2);
 insert into trans_comexchangetrades (comexchangetrades_companyid, comexchangetrades_segment, comexchangetrades_tradedate,
     comexchangetrades_terminalid, comexchangetrades_customerucc, comexchangetrades_customerid, comexchangetrades_branchid)
-select 'COM001', '1', date '2026-11-20', 'T' || (n % 3), 'UCC' || n, 'C0010', case when n = 4 then null else 1 end
-from generate_series(1, 12) n;
+select 'COM001', '1', date '2026-11-20', 'T' || (n % 3), 'UCC' || n, 'C0010', 1 from generate_series(1, 12) n
+union all values ('COM001', '1', date '2026-11-21', 'T5', 'UCCA', 'C0010', 1), ('COM001', '1', date '2026-11-21', 'T5', 'UCCB', 'C0010', 1),
+    ('COM001', '1', date '2026-11-21', 'T6', 'UCCC', 'C0010', 1), ('COM001', '1', date '2026-11-22', 'T7', 'UCCX', 'C0010', null);
+-- A clerk whose group may open the product indices page only; client C0002 in the Family group
+-- Shah Family on NSDL; debugging on for NSE-FO.
+insert into tbl_master_user (user_name, user_loginid, user_password, user_group, user_compid, user_finyear, user_branchhierarchy)
+    values ('Clerk', 'clerk', 'clerk', 'CLERK', 'COM001', '2026-2027', '1');
+insert into tbl_trans_pageaccess values ('CLERK', 'frmProductIndicesNew.aspx');
+insert into tbl_trans_group (grp_groupmaster, grp_contactid, grp_grouptype, createdate, createuser) values (2, '4C0002', 'Family', current_date, 1);
+insert into tbl_master_globalsettings values ('3', 'GS_DEBUGSTATE', 1);
 -- Delivery processing: margin and hold-back accounts of NSE-CM, stock of two clients; segments
 -- BSE-CM (a live routine) and NSE-FO (a settlement without bill) block Show.
 insert into tbl_master_segment values (2, 'BSE-CM'), (3, 'NSE-FO');

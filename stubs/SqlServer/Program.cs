@@ -26,6 +26,7 @@ class Session
     readonly NetworkStream net;
     readonly string pgBase;
     NpgsqlConnection db;
+    string dbConnection;
     int packetSize = 4096;
 
     public Session(TcpClient client, string pgBase)
@@ -122,7 +123,8 @@ class Session
         var o = new Tokens();
         try
         {
-            db = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(pgBase) { Database = database }.ConnectionString);
+            dbConnection = new NpgsqlConnectionStringBuilder(pgBase) { Database = database }.ConnectionString;
+            db = new NpgsqlConnection(dbConnection);
             db.Open();
         }
         catch (Exception e)
@@ -294,6 +296,13 @@ class Session
     {
         var o = new Tokens();
         int doneToken = rpc ? 0xFF : 0xFD;
+        if (db.State != System.Data.ConnectionState.Open)
+        {
+            // The database was dropped and made again under the open session (start.sh): reconnect.
+            db.Dispose();
+            db = new NpgsqlConnection(dbConnection);
+            db.Open();
+        }
         using var tx = db.BeginTransaction();
         bool committed = false;
         try
