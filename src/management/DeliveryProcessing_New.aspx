@@ -7,7 +7,7 @@
 <script type="text/javascript">
 function SignOff() { window.top.location.href = '../Login.aspx'; }
 function $id(id) { return document.getElementById(id); }
-function Page_Load() { $id('divGrid').style.display = 'none'; $id('divBlock').style.display = 'none'; GroupChange(); }
+function Page_Load() { $id('DtTransferDate').focus(); }
 function fnRecord(v) {
     if (v == '3') $id('divGrid').style.display = 'block';
     else if (v == '5') $id('divBlock').style.display = 'block';
@@ -28,12 +28,12 @@ function ReceiveServerData(rValue) {
     var part = rValue.split('~');
     $id(part[0] == 'Clients' ? 'HiddenField_Client' : part[0] == 'Scrips' ? 'HiddenField_Scrip' : 'HiddenField_Branch').value = part[1];
 }
-function fn_callajax(box, clientId, method, e, kind) { box.parentNode.querySelector('input[id$=txtClientAc_hidden]').value = box.value; }
+function fn_callajax(box, clientId, method, e, kind) { box.parentNode.querySelector('input[name$=txtClientAc_hidden]').value = box.value; }
 function fn_Releaseqty(box, qty, value, releaseQty) {
     if (isNaN(value) || Number(value) < 0 || Number(value) > Number(qty)) { alert('Release quantity must be from 0 to ' + qty); box.value = releaseQty; }
 }
 function ChangeRowColor(rowId, rowCount) {
-    for (var i = 0; i < rowCount; i++) $id('row' + i).style.backgroundColor = '';
+    document.querySelectorAll('tr[id^=row]').forEach(function (row) { row.style.backgroundColor = ''; });
     $id(rowId).style.backgroundColor = '#ffe4b5';
 }
 </script>
@@ -67,8 +67,8 @@ function ChangeRowColor(rowId, rowCount) {
       <asp:ListBox ID="lstGroup" runat="server" SelectionMode="Multiple" DataSourceID="SqlGroups" DataValueField="gpm_id" DataTextField="gpm_description" />
       <a href="javascript:SendList('Group','lstGroup')">Use</a></span></p>
   <asp:Button ID="btnshow" runat="server" Text="Show" OnClick="btnshow_Click" />
-  <div id="divBlock"><div id="Div_Activity" runat="server"></div><div id="Div_bill" runat="server"></div></div>
-  <div id="divGrid">
+  <div id="divBlock" style="display:none"><div id="Div_Activity" runat="server"></div><div id="Div_bill" runat="server"></div></div>
+  <div id="divGrid" style="display:none">
     <div id="divdisplay" runat="server"></div>
     <asp:Button ID="btnProcessing1" runat="server" Text="Process" OnClick="btnProcessing1_Click" />
     <asp:GridView ID="grdHoldBackRelease" runat="server" AutoGenerateColumns="false" OnRowDataBound="grdHoldBackRelease_RowDataBound" OnRowCreated="grdHoldBackRelease_RowCreated">
@@ -84,6 +84,7 @@ function ChangeRowColor(rowId, rowCount) {
     </asp:GridView>
     <asp:Button ID="btnProcessing2" runat="server" Text="Process" OnClick="btnProcessing2_Click" />
   </div>
+  <script type="text/javascript">GroupChange();</script>
   <asp:SqlDataSource ID="SqlClients" runat="server" ConnectionString="<%$ AppSettings:DBConnectionDefault %>" SelectCommand="select cnt_internalid, cnt_internalid + ' ' + isnull(cnt_firstname, '') + ' ' + isnull(cnt_lastname, '') as name from tbl_master_contact order by cnt_internalid" />
   <asp:SqlDataSource ID="SqlScrips" runat="server" ConnectionString="<%$ AppSettings:DBConnectionDefault %>" SelectCommand="select products_id, products_symbol from master_products order by products_symbol" />
   <asp:SqlDataSource ID="SqlBranches" runat="server" ConnectionString="<%$ AppSettings:DBConnectionDefault %>" SelectCommand="select branch_id, branch_description from tbl_master_branch order by branch_description" />

@@ -296,6 +296,7 @@ class Session
     {
         var o = new Tokens();
         int doneToken = rpc ? 0xFF : 0xFD;
+        try { new NpgsqlCommand("select 1", db).ExecuteNonQuery(); } catch (NpgsqlException) { }
         if (db.State != System.Data.ConnectionState.Open)
         {
             // The database was dropped and made again under the open session (start.sh): reconnect.
@@ -342,7 +343,7 @@ class Session
         }
         catch (Exception e) when (e is NpgsqlException || e is InvalidOperationException || e is InvalidCastException || e is FormatException || e is OverflowException)
         {
-            if (!committed) tx.Rollback();
+            if (!committed && db.FullState == System.Data.ConnectionState.Open) tx.Rollback();
             o = new Tokens();
             o.Error(e is PostgresException pe ? pe.MessageText : e.Message, 50000, 16);
             o.Done(rpc ? 0xFE : 0xFD, DoneError, 0, 0);
