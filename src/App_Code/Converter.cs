@@ -4,10 +4,10 @@ using System.Data;
 /// <summary>Date formats and the data-table-to-XML conversion that the pages share.</summary>
 public class Converter
 {
-    /// <summary>The format a date is shown and typed in: "Date" is dd-MM-yyyy.</summary>
+    /// <summary>The format a date ("Date") is shown and typed in.</summary>
     public string GetDateFormat(string kind)
     {
-        return kind == "DateTime" ? "dd-MM-yyyy HH:mm" : "dd-MM-yyyy";
+        return "dd-MM-yyyy";
     }
 
     /// <summary>A date as text (as DateTime.ToString gives it) shown as "13 Dec 2026".</summary>

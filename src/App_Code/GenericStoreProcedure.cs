@@ -3,11 +3,12 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Text;
 
-/// <summary>Stored-procedure calls whose parameters come as "name|type|size|value|kind" entries.</summary>
+/// <summary>Stored-procedure calls whose parameters come as "name|type|size|value|kind" entries
+/// (type String, a varchar of that size).</summary>
 public class GenericStoreProcedure
 {
-    public enum ParamDBType { String, Int, Decimal, DateTime }
-    public enum ParamType { requiredParameter, optionalParameter }
+    public enum ParamDBType { String }
+    public enum ParamType { requiredParameter }
 
     public DataSet Procedure_DataSet(string[] spData, string procedure)
     {
@@ -19,10 +20,7 @@ public class GenericStoreProcedure
             foreach (string entry in spData)
             {
                 string[] part = entry.Split('|');
-                ParamDBType type = (ParamDBType)Enum.Parse(typeof(ParamDBType), part[1]);
-                SqlDbType dbType = type == ParamDBType.Int ? SqlDbType.Int : type == ParamDBType.Decimal ? SqlDbType.Decimal : type == ParamDBType.DateTime ? SqlDbType.DateTime : SqlDbType.VarChar;
-                SqlParameter p = cmd.Parameters.Add("@" + part[0], dbType, Convert.ToInt32(part[2]));
-                p.Value = part[3] == "" && part[4] == ParamType.optionalParameter.ToString() ? DBNull.Value : (object)part[3];
+                cmd.Parameters.Add("@" + part[0], SqlDbType.VarChar, Convert.ToInt32(part[2])).Value = part[3];
             }
             DataSet ds = new DataSet();
             new SqlDataAdapter(cmd).Fill(ds);
