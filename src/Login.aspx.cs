@@ -1,32 +1,21 @@
 using System;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
 using System.Web.UI;
 
 /// <summary>The start: sign in, choose the segment and the client, links to the pages.</summary>
 public partial class Login : System.Web.UI.Page
 {
+    DBEngine oDBEngine = new DBEngine(string.Empty);
+
     protected void Page_Load(object sender, EventArgs e)
     {
         if (!IsPostBack && Session["userid"] != null) ShowMenu();
     }
 
-    static DataTable Query(string sql, params object[] values)
-    {
-        using (SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]))
-        {
-            SqlCommand cmd = new SqlCommand(sql, con);
-            for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-            DataTable dt = new DataTable();
-            new SqlDataAdapter(cmd).Fill(dt);
-            return dt;
-        }
-    }
 
     protected void btnLogin_Click(object sender, EventArgs e)
     {
-        DataTable user = Query("select user_id, user_group, user_compid, user_finyear, user_branchhierarchy from tbl_master_user where user_loginid = @p0 and user_password = @p1", txtLoginId.Text.Trim(), txtPassword.Text);
+        DataTable user = oDBEngine.Query("select user_id, user_group, user_compid, user_finyear, user_branchhierarchy from tbl_master_user where user_loginid = @p0 and user_password = @p1", txtLoginId.Text.Trim(), txtPassword.Text);
         if (txtLoginId.Text.Trim() == "" || txtPassword.Text == "" || user.Rows.Count == 0)
         {
             lblMessage.Text = "Wrong login id or password.";
@@ -46,11 +35,11 @@ public partial class Login : System.Web.UI.Page
         SignInPanel.Visible = false;
         MenuPanel.Visible = true;
         lblMessage.Text = "";
-        ddlSegment.DataSource = Query("select exch_internalid, seg_name from tbl_master_companyexchange join tbl_master_segment on exch_membershiptype = seg_name where exch_compid = @p0 order by seg_name", Session["LastCompany"].ToString());
+        ddlSegment.DataSource = oDBEngine.Query("select exch_internalid, seg_name from tbl_master_companyexchange join tbl_master_segment on exch_membershiptype = seg_name where exch_compid = @p0 order by seg_name", Session["LastCompany"].ToString());
         ddlSegment.DataTextField = "seg_name";
         ddlSegment.DataValueField = "exch_internalid";
         ddlSegment.DataBind();
-        ddlClient.DataSource = Query("select cnt_internalid, cnt_internalid + ' ' + isnull(cnt_firstname, '') + ' ' + isnull(cnt_lastname, '') as name from tbl_master_contact order by cnt_internalid");
+        ddlClient.DataSource = oDBEngine.Query("select cnt_internalid, cnt_internalid + ' ' + isnull(cnt_firstname, '') + ' ' + isnull(cnt_lastname, '') as name from tbl_master_contact order by cnt_internalid");
         ddlClient.DataTextField = "name";
         ddlClient.DataValueField = "cnt_internalid";
         ddlClient.DataBind();
@@ -63,7 +52,7 @@ public partial class Login : System.Web.UI.Page
     protected void ddlSegment_SelectedIndexChanged(object sender, EventArgs e)
     {
         if (ddlSegment.SelectedItem == null) return;
-        DataTable seg = Query("select seg_id, seg_name from tbl_master_segment where seg_name = @p0", ddlSegment.SelectedItem.Text);
+        DataTable seg = oDBEngine.Query("select seg_id, seg_name from tbl_master_segment where seg_name = @p0", ddlSegment.SelectedItem.Text);
         Session["usersegid"] = Session["ExchangeSegmentID"] = ddlSegment.SelectedValue;
         Session["userlastsegment"] = seg.Rows[0]["seg_id"].ToString();
         Session["Segmentname"] = seg.Rows[0]["seg_name"].ToString();

@@ -19,22 +19,31 @@ public class DBEngine
         this.connectionString = string.IsNullOrEmpty(connectionString) ? ConfigurationManager.AppSettings["DBConnectionDefault"] : connectionString;
     }
 
-    DataTable Query(string sql)
+    static SqlCommand Command(string sql, SqlConnection con, object[] values)
+    {
+        SqlCommand cmd = new SqlCommand(sql, con);
+        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+        return cmd;
+    }
+
+    /// <summary>Runs a query; the values are its parameters @p0, @p1, ...</summary>
+    public DataTable Query(string sql, params object[] values)
     {
         using (SqlConnection con = new SqlConnection(connectionString))
         {
             DataTable dt = new DataTable();
-            new SqlDataAdapter(sql, con).Fill(dt);
+            new SqlDataAdapter(Command(sql, con, values)).Fill(dt);
             return dt;
         }
     }
 
-    int Execute(string sql)
+    /// <summary>Runs a statement, its values as @p0, @p1, ...; returns the rows affected.</summary>
+    public int Execute(string sql, params object[] values)
     {
         using (SqlConnection con = new SqlConnection(connectionString))
         {
             con.Open();
-            return new SqlCommand(sql, con).ExecuteNonQuery();
+            return Command(sql, con, values).ExecuteNonQuery();
         }
     }
 
@@ -46,7 +55,12 @@ public class DBEngine
 
     public DataTable GetDataTable(string table, string fields, string where)
     {
-        return Query("select " + fields + " from " + table + (string.IsNullOrEmpty(where) ? "" : " where " + where));
+        return GetDataTable(table, fields, where, null);
+    }
+
+    DataTable GetDataTable(string table, string fields, string where, string orderBy)
+    {
+        return Query("select " + fields + " from " + table + (string.IsNullOrEmpty(where) ? "" : " where " + where) + (string.IsNullOrEmpty(orderBy) ? "" : " order by " + orderBy));
     }
 
     public string[,] GetFieldValue(string table, string fields, string where, int columns)
@@ -57,7 +71,7 @@ public class DBEngine
     /// <summary>The rows as strings, NULL read as ""; no row gives one row whose [0,0] is "n".</summary>
     public string[,] GetFieldValue(string table, string fields, string where, int columns, string orderBy)
     {
-        DataTable dt = Query("select " + fields + " from " + table + (string.IsNullOrEmpty(where) ? "" : " where " + where) + (string.IsNullOrEmpty(orderBy) ? "" : " order by " + orderBy));
+        DataTable dt = GetDataTable(table, fields, where, orderBy);
         if (dt.Rows.Count == 0)
         {
             string[,] none = new string[1, columns];
@@ -101,14 +115,9 @@ public class DBEngine
     {
         HttpContext context = HttpContext.Current;
         if (context.Session == null || context.Session["userid"] == null) return;
-        using (SqlConnection con = new SqlConnection(connectionString))
-        {
-            SqlCommand cmd = new SqlCommand("select count(*) from tbl_trans_pageaccess where pa_usergroup = @group and lower(pa_page) = lower(@page)", con);
-            cmd.Parameters.AddWithValue("@group", Convert.ToString(context.Session["usergoup"]));
-            cmd.Parameters.AddWithValue("@page", System.IO.Path.GetFileName(new Uri(url).AbsolutePath));
-            con.Open();
-            if (Convert.ToInt32(cmd.ExecuteScalar()) > 0) return;
-        }
+        DataTable access = Query("select count(*) from tbl_trans_pageaccess where pa_usergroup = @p0 and lower(pa_page) = lower(@p1)",
+            Convert.ToString(context.Session["usergoup"]), System.IO.Path.GetFileName(new Uri(url).AbsolutePath));
+        if (Convert.ToInt32(access.Rows[0][0]) > 0) return;
         context.Response.Clear();
         context.Response.ContentType = "text/plain";
         context.Response.Write("no access");

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.IO;
 using System.Web;
 
@@ -10,14 +9,8 @@ public class GenericMethod
     /// <summary>Calls a scalar database function of one text argument; NULL gives 0.</summary>
     public int CallGeneric_ScalerFunction_Int(string function, string argument)
     {
-        using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConnectionDefault"]))
-        {
-            SqlCommand cmd = new SqlCommand("select " + function + "(@argument)", con);
-            cmd.Parameters.AddWithValue("@argument", argument);
-            con.Open();
-            object value = cmd.ExecuteScalar();
-            return value == null || value == DBNull.Value ? 0 : Convert.ToInt32(value);
-        }
+        object value = new DBEngine(string.Empty).Query("select " + function + "(@p0)", argument).Rows[0][0];
+        return value == DBNull.Value ? 0 : Convert.ToInt32(value);
     }
 
     /// <summary>Writes text to a file named relative to the current page.</summary>

@@ -12,20 +12,14 @@ public class GenericStoreProcedure
 
     public DataSet Procedure_DataSet(string[] spData, string procedure)
     {
-        using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConnectionDefault"]))
+        SqlParameter[] parameters = new SqlParameter[spData.Length];
+        for (int i = 0; i < spData.Length; i++)
         {
-            SqlCommand cmd = new SqlCommand(procedure, con);
-            cmd.CommandType = CommandType.StoredProcedure;
-            cmd.CommandTimeout = 0;
-            foreach (string entry in spData)
-            {
-                string[] part = entry.Split('|');
-                cmd.Parameters.Add("@" + part[0], SqlDbType.VarChar, Convert.ToInt32(part[2])).Value = part[3];
-            }
-            DataSet ds = new DataSet();
-            new SqlDataAdapter(cmd).Fill(ds);
-            return ds;
+            string[] part = spData[i].Split('|');
+            parameters[i] = new SqlParameter("@" + part[0], SqlDbType.VarChar, Convert.ToInt32(part[2]));
+            parameters[i].Value = part[3];
         }
+        return SQLProcedures.Fill(procedure, parameters);
     }
 
     /// <summary>The call as the text an operator could run.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Web;
 
 /// <summary>Keeps the data a routine is about to process in a log table.</summary>
@@ -11,14 +10,8 @@ public class Log_DataContainer
     {
         if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0) return 0;
         HttpContext context = HttpContext.Current;
-        using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConnectionDefault"]))
-        {
-            SqlCommand cmd = new SqlCommand("insert into tbl_trans_logdatacontainer (ldc_page, ldc_user, ldc_data, ldc_datetime) values (@page, @user, @data, getdate())", con);
-            cmd.Parameters.AddWithValue("@page", context.Request.Path);
-            cmd.Parameters.AddWithValue("@user", Convert.ToString(context.Session["userid"]));
-            cmd.Parameters.AddWithValue("@data", ds.GetXml());
-            con.Open();
-            return cmd.ExecuteNonQuery() > 0 ? 1 : 0;
-        }
+        int written = new DBEngine(string.Empty).Execute("insert into tbl_trans_logdatacontainer (ldc_page, ldc_user, ldc_data, ldc_datetime) values (@p0, @p1, @p2, getdate())",
+            context.Request.Path, Convert.ToString(context.Session["userid"]), ds.GetXml());
+        return written > 0 ? 1 : 0;
     }
 }
