@@ -2,6 +2,7 @@
 # Builds the site, loads a fresh database and starts what is not running: PostgreSQL 15, the SQL
 # Server stand-in, Mono's FastCGI ASP.NET server and nginx. Leaves them serving.
 # EXTRA_SQL names more SQL files to load after db/*.sql (test.sh passes tests/data.sql).
+# `./start.sh stop` stops what the last start started.
 set -euo pipefail
 SITE=127.0.0.1:8080            # nginx
 FASTCGI=127.0.0.1:9000         # fastcgi-mono-server4
@@ -15,9 +16,21 @@ STARTED=$RUN/started           # what this script started, for test.sh to stop
 up() { (exec 3<>"/dev/tcp/${1%:*}/${1#*:}") 2>/dev/null; }
 wait_up() { for _ in $(seq 120); do up "$1" && return 0; sleep 0.5; done; echo "$1 did not start" >&2; return 1; }
 
+if [ "${1:-}" = stop ]; then
+  tac "$STARTED" 2>/dev/null | while read -r what; do
+    case $what in
+      postgresql) pg_ctlcluster 15 main stop ;;
+      nginx) nginx -c "$RUN/nginx.conf" -s stop ;;
+      *) kill -- "$what" 2>/dev/null ;;
+    esac
+  done
+  rm -f "$STARTED"
+  exit 0
+fi
+
 mkdir -p "$RUN" "$ROOT/src/Bin" "$ROOT/src/ExportFiles/Upload" "$ROOT/src/ExportFiles/ServerDebugging" "$SQL_FILES"
 chmod 1777 "$SQL_FILES"
-touch "$STARTED"
+: >"$STARTED"
 mcs -target:library -r:System.Web.dll -r:System.Data.dll -out:"$ROOT/src/Bin/DevExpress.Web.dll" "$ROOT"/stubs/DevExpress/*.cs
 dotnet build -c Release -o "$RUN/sqlserver" "$ROOT/stubs/SqlServer" >"$RUN/sqlserver-build.log" || { cat "$RUN/sqlserver-build.log"; exit 1; }
 
