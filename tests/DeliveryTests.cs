@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+
 namespace BackOffice.Tests;
 
 public class DeliveryTests
@@ -48,6 +50,25 @@ public class DeliveryTests
         await site.Post(("grdHoldBackRelease$ctl02$chkSelected", "on"), ("grdHoldBackRelease$ctl02$txtClientAc", "typed"),
             ("grdHoldBackRelease$ctl02$txtClientAc_hidden", "703"), ("btnProcessing2", "Process"));
         Assert.Equal("703 H 30", await Site.Sql("select dt_targetaccountid || ' ' || dt_type || ' ' || dt_quantity from trans_deliverytransfers where dt_sourceaccountid = 802"));
+    }
+
+    [Fact]
+    public async Task ClientAccountIsChosenByNameThroughTheLookup()
+    {
+        async Task<object> Release(string text, int quantity)
+        {
+            var site = await Site.SignIn();
+            var match = Regex.Match(await site.Get("management/CallAjax.ashx?method=ShowClientFORMarginStocks&id=C0003&text="
+                + Uri.EscapeDataString(text)), "^(\\d+);(.*)$", RegexOptions.Multiline);
+            await site.Get("management/DeliveryProcessing_New.aspx");
+            await site.Post(("ddlReleaseAc", Margin), ("btnshow", "Show"));
+            string prefix = Regex.Match(site.Html, "value=\"Meera Iyer DP\" name=\"(grdHoldBackRelease\\$ctl\\d+\\$)txtClientAc\"").Groups[1].Value;
+            await site.Post((prefix + "chkSelected", "on"), (prefix + "txtReleaseQty", quantity.ToString()), (prefix + "txtClientAc", match.Success ? match.Groups[2].Value : text),
+                (prefix + "txtClientAc_hidden", match.Groups[1].Value), ("btnProcessing1", "Process"));
+            return await Site.Sql("select dt_targetaccountid from trans_deliverytransfers where dt_customerid = 'C0003' and dt_quantity = $1", quantity);
+        }
+        Assert.Equal(705, await Release("meera iyer sec", 10));
+        Assert.Equal(704, await Release("Nobody", 5));
     }
 
     [Fact]

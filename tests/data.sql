@@ -36,6 +36,12 @@ insert into tbl_master_contactdpdetails values (701, 'C0001', 'Asha Rao DP', 'IN
 insert into trans_dematstocks (dematstocks_companyid, dematstocks_ownaccountid, dematstocks_customerid, dematstocks_productid,
     dematstocks_isin, dematstocks_date, dematstocks_quantity) values ('COM001', 801, 'C0001', 901, 'INE901A01011', current_date - 5, 100),
     ('COM001', 801, 'C0002', 902, 'INE902A01012', current_date - 5, 50), ('COM001', 802, 'C0002', 901, 'INE901A01011', current_date - 5, 30);
+-- Client C0003 with two DP accounts, released to the one chosen by name through the lookup.
+insert into tbl_master_contact values ('C0003', 'Meera', null, 'Iyer', 1);
+insert into tbl_master_contactdpdetails values (704, 'C0003', 'Meera Iyer DP', 'IN300200', '20000004'),
+    (705, 'C0003', 'Meera Iyer Second DP', 'IN300200', '20000005');
+insert into trans_dematstocks (dematstocks_companyid, dematstocks_ownaccountid, dematstocks_customerid, dematstocks_productid,
+    dematstocks_isin, dematstocks_date, dematstocks_quantity) values ('COM001', 801, 'C0003', 902, 'INE902A01012', current_date - 5, 20);
 insert into tbl_trans_currentactivity values ('COM001', '2~CM', 3, 'Obligation Processing', '1', current_date);
 insert into trans_comexchangetrades (comexchangetrades_companyid, comexchangetrades_segment, comexchangetrades_tradedate,
     comexchangetrades_customerucc, comexchangetrades_customerid, comexchangetrades_settlementnumber, comexchangetrades_settlementtype)

@@ -28,7 +28,27 @@ function ReceiveServerData(rValue) {
     var part = rValue.split('~');
     $id(part[0] == 'Clients' ? 'HiddenField_Client' : part[0] == 'Scrips' ? 'HiddenField_Scrip' : 'HiddenField_Branch').value = part[1];
 }
-function fn_callajax(box, clientId, method, e, kind) { box.parentNode.querySelector('input[name$=txtClientAc_hidden]').value = box.value; }
+// Offers the client's DP accounts whose name starts with the text (CallAjax.ashx); choosing one leaves its id in txtClientAc_hidden.
+function fn_callajax(box, clientId, method, e, kind) {
+    var hidden = box.parentNode.querySelector('input[name$=txtClientAc_hidden]'), list = $id(box.id + '_list');
+    if (!list) { list = document.createElement('datalist'); list.id = box.id + '_list'; box.parentNode.appendChild(list); box.setAttribute('list', list.id); }
+    box.oninput = function () {
+        hidden.value = '';
+        for (var i = 0; i < list.options.length; i++) if (list.options[i].value == box.value) hidden.value = list.options[i].getAttribute('data-id');
+    };
+    var x = new XMLHttpRequest();
+    x.open('GET', 'CallAjax.ashx?method=' + method + '&id=' + encodeURIComponent(clientId) + '&text=' + encodeURIComponent(box.value));
+    x.onload = function () {
+        list.innerHTML = '';
+        x.responseText.split('\n').forEach(function (line) {
+            var i = line.indexOf(';'), o = document.createElement('option');
+            if (i < 0) return;
+            o.value = line.substring(i + 1); o.setAttribute('data-id', line.substring(0, i)); list.appendChild(o);
+        });
+        box.oninput();
+    };
+    x.send();
+}
 function fn_Releaseqty(box, qty, value, releaseQty) {
     if (isNaN(value) || Number(value) < 0 || Number(value) > Number(qty)) { alert('Release quantity must be from 0 to ' + qty); box.value = releaseQty; }
 }
