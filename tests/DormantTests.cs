@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+
 namespace BackOffice.Tests;
 
 public class DormantTests
@@ -52,6 +54,25 @@ public class DormantTests
         Assert.Contains("IN30000001", site.Text);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(site.Text, "1201060000000001"));
         Assert.Contains("Record in each segment:", site.Text);
+    }
+
+    [Fact]
+    public async Task FilterLinksNarrowTheAccountsAndAllRecordsRestores()
+    {
+        var site = await Show("4");
+        async Task Click(string link)
+        {
+            Assert.Contains("href=\"javascript:" + link + "()\"", site.Html);
+            var call = Regex.Match(site.Html, "function " + link + "\\(\\) \\{ __doPostBack\\('(\\w+)','(\\w+)'\\)");
+            await site.Post(("__EVENTTARGET", call.Groups[1].Value), ("__EVENTARGUMENT", call.Groups[2].Value));
+        }
+        await Click("ShowFilter");
+        await site.Post(("gridHolding$filter$Client Name", "Three"), ("__EVENTTARGET", "gridHolding"), ("__EVENTARGUMENT", "Filter"));
+        Assert.Contains("Dormant Three", site.Text);
+        Assert.DoesNotContain("Dormant One", site.Text);
+        await Click("ShowAll");
+        Assert.Contains("Dormant One", site.Text);
+        Assert.Contains("Dormant Three", site.Text);
     }
 
     [Fact]

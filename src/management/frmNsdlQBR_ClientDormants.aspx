@@ -9,6 +9,8 @@
 function SignOff() { window.top.location.href = '../Login.aspx'; }
 function height() { if (window.frameElement) window.frameElement.height = document.body.scrollHeight; }
 function PageLoad() { document.getElementById('txtdormant').focus(); }
+function ShowFilter() { <%= ClientScript.GetPostBackEventReference(gridHolding, "s") %>; }
+function ShowAll() { <%= ClientScript.GetPostBackEventReference(gridHolding, "All") %>; }
 function segmenttext() { document.title = 'Dormant accounts: ' + document.getElementById('litSegment').innerText; }
 </script>
 </head>
@@ -39,6 +41,7 @@ function segmenttext() { document.title = 'Dormant accounts: ' + document.getEle
     <asp:LinkButton ID="lnkNext" runat="server" CommandName="Next" OnCommand="NavigationLink_Click">Next</asp:LinkButton>
     <asp:LinkButton ID="lnkLast" runat="server" CommandName="Last" OnCommand="NavigationLink_Click">Last</asp:LinkButton>
     Go to <asp:TextBox ID="GoToPageTxt" runat="server" Width="40" /><asp:ImageButton ID="GoToPageImb" runat="server" AlternateText="Go" OnClick="GoToPageImb_Click" /></p>
+  <a href="javascript:ShowFilter()">Show filter</a> | <a href="javascript:ShowAll()">All records</a>
   <dxwgv:ASPxGridView ID="gridHolding" runat="server" OnCustomCallback="gridHolding_CustomCallback" OnSelectedIndexChanged="gridHolding_SelectionChanged" EmptyDataText="No dormant account." />
 </form>
 </body>
