@@ -30,12 +30,15 @@ function ReceiveServerData(rValue) {
 }
 // Offers the client's DP accounts whose name starts with the text (CallAjax.ashx); choosing one leaves its id in txtClientAc_hidden.
 function fn_callajax(box, clientId, method, e, kind) {
-    var hidden = box.parentNode.querySelector('input[name$=txtClientAc_hidden]'), list = $id(box.id + '_list');
-    if (!list) { list = document.createElement('datalist'); list.id = box.id + '_list'; box.parentNode.appendChild(list); box.setAttribute('list', list.id); }
-    box.oninput = function () {
-        hidden.value = '';
-        for (var i = 0; i < list.options.length; i++) if (list.options[i].value == box.value) hidden.value = list.options[i].getAttribute('data-id');
-    };
+    var list = $id(box.id + '_list');
+    if (!list) {
+        var hidden = box.parentNode.querySelector('input[name$=txtClientAc_hidden]');
+        list = document.createElement('datalist'); list.id = box.id + '_list'; box.parentNode.appendChild(list); box.setAttribute('list', list.id);
+        box.oninput = function () {
+            hidden.value = '';
+            for (var i = 0; i < list.options.length; i++) if (list.options[i].value == box.value) hidden.value = list.options[i].getAttribute('data-id');
+        };
+    }
     var x = new XMLHttpRequest();
     x.open('GET', 'CallAjax.ashx?method=' + method + '&id=' + encodeURIComponent(clientId) + '&text=' + encodeURIComponent(box.value));
     x.onload = function () {
