@@ -37,6 +37,19 @@ public class DormantTests
         await site.Post(("GoToPageTxt", "1"), ("GoToPageImb.x", "1"), ("GoToPageImb.y", "1"));
         Assert.Contains("Page 1 of 2", site.Text);
         Assert.Contains("IN30000001", site.Text);
+        await site.Post(("PageSizeTxt", "1"), ("PageSizeImb.x", "1"), ("PageSizeImb.y", "1"));
+        await site.Post(("__EVENTTARGET", "lnkNext"));
+        await site.Post(("__EVENTTARGET", "lnkNext"));
+        Assert.Contains("Page 3 of 3", site.Text);
+        await site.Post(("__EVENTTARGET", "lnkPrev"));
+        Assert.Contains("Page 2 of 3", site.Text);
+        await site.Post(("GoToPageTxt", "3"), ("GoToPageImb.x", "1"), ("GoToPageImb.y", "1"));
+        Assert.Contains("IN30000004", site.Text);
+        await site.Post(("PageSizeTxt", "10"), ("PageSizeImb.x", "1"), ("PageSizeImb.y", "1"));
+        await site.Post(("__EVENTTARGET", "lnkLast"));
+        Assert.Contains("Page 1 of 1", site.Text);
+        Assert.Contains("IN30000001", site.Text);
+        Assert.Contains("IN30000004", site.Text);
     }
 
     [Fact]
@@ -53,6 +66,7 @@ public class DormantTests
         var site = await Show("4", ("rdbSegSelected", null), ("seg", "rdbSegAll"));
         Assert.Contains("IN30000001", site.Text);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(site.Text, "1201060000000001"));
+        Assert.Contains("1201060000000001 Cdsl Dormant Head Office &nbsp; 700.00", site.Text);
         Assert.Contains("Record in each segment:", site.Text);
     }
 

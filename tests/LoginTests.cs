@@ -20,8 +20,11 @@ public class LoginTests
         await site.Post(("txtLoginId", "admin"), ("txtPassword", "nope"), ("btnLogin", "Sign in"));
         Assert.Contains("Wrong login id or password.", site.Text);
         Assert.DoesNotContain("management/", site.Html);
-        await site.Get("management/frmProductIndicesNew.aspx");
-        Assert.Contains("<script>SignOff();</script>", site.Html);
+        foreach (var page in new[] { "frmProductIndicesNew", "frmNsdlQBR_ClientDormants", "DeliveryProcessing_New", "Product_Details" })
+        {
+            await site.Get("management/" + page + ".aspx");
+            Assert.Contains("<script>SignOff();</script>", site.Html);
+        }
     }
 
     [Fact]

@@ -33,6 +33,12 @@ public class ReviewTests
     public async Task RemoveByClientCodeAndByTerminal()
     {
         var site = await Review("2026-11-21");
+        foreach (var button in new[] { "btnUccRemove", "btnTerminalIDRemove" })
+        {
+            await site.Post((button, "Remove"));
+            Assert.Contains("UCCC", site.Text);
+            Assert.DoesNotContain("Successfully Deleted!", site.Html);
+        }
         await site.Post(("chkUcc$0", "UCCA"), ("btnUccRemove", "Remove"));
         Assert.Contains("alert('Successfully Deleted!');", site.Html);
         await site.Post(("chkTerminalID$1", "T6"), ("btnTerminalIDRemove", "Remove"));
@@ -46,6 +52,10 @@ public class ReviewTests
         await site.Post(("btnChangeClient", "Change client"));
         Assert.Contains("id=\"txtClient\"", site.Html);
         await site.Post(("chkUcc$0", "UCCX"), ("txtClient", ""), ("btnCust", "Give"));
+        Assert.DoesNotContain("Updated Successfully!", site.Html);
+        await site.Post(("btnChangeClient", "Change client"));
+        await site.Post(("txtClient", "C0011"), ("txtClient_hidden", "C0011"), ("btnCust", "Give"));
+        Assert.Contains("UCCX", site.Text);
         Assert.DoesNotContain("Updated Successfully!", site.Html);
         await site.Post(("btnChangeClient", "Change client"));
         await site.Post(("chkUcc$0", "UCCX"), ("txtClient", "C0011"), ("txtClient_hidden", "C0011"), ("btnCust", "Give"));

@@ -25,7 +25,7 @@ public partial class management_DeliveryProcessing_New : System.Web.UI.Page, Sys
         if (HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
-
+            return;
         }
 
         if (!IsPostBack)
@@ -546,7 +546,8 @@ public partial class management_DeliveryProcessing_New : System.Web.UI.Page, Sys
 
 
         String strConnection = ConfigurationManager.AppSettings["DBConnectionDefault"];
-            SqlConnection conDB = new SqlConnection(strConnection);
+        using (SqlConnection conDB = new SqlConnection(strConnection))
+        {
             conDB.Open();
             SqlCommand cmd = new SqlCommand("DeliveryProcessingMarginHoldBack", conDB);            
             cmd.CommandType = CommandType.StoredProcedure;
@@ -559,6 +560,7 @@ public partial class management_DeliveryProcessing_New : System.Web.UI.Page, Sys
             cmd.CommandTimeout = 0;
             InsertValue = cmd.ExecuteNonQuery();
             conDB.Close();
+        }
             if (InsertValue > 0)
             {
                 ScriptManager.RegisterStartupScript(this, this.GetType(), "alertstatus", "fnRecord('Processing Successfully !!');", true);

@@ -40,6 +40,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
         if (System.Web.HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(GetType(), "SighOff", "<script>SignOff();</script>");
+            return;
         }
         Page.ClientScript.RegisterStartupScript(GetType(), "heightL", "<script>height();</script>");
         td_CustTxt.Visible = false;
@@ -61,6 +62,8 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
     {
         DataSet dsCN = new DataSet();
         dsCN = (DataSet)Session["ImportDetails"];
+        if (dsCN == null)
+            return;
         if (dsCN.Tables[4].Rows.Count > 0)
         {
             hdnDate.Value = Convert.ToDateTime(dsCN.Tables[4].Rows[0]["TradeDate"]).ToString("yyyy-MM-dd");
@@ -92,8 +95,11 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
 
             }
         }
-        oDBEngine.DeleteValue("Trans_ComExchangeTrades", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'AND ComExchangeTrades_CustomerUCC IN(" + TradeIDs.ToString() + ")");
-        Page.ClientScript.RegisterStartupScript(GetType(), "PageScript", "<script language='javascript'>alert('Successfully Deleted!');</script>");
+        if (TradeIDs != "")
+        {
+            oDBEngine.DeleteValue("Trans_ComExchangeTrades", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'AND ComExchangeTrades_CustomerUCC IN(" + TradeIDs.ToString() + ")");
+            Page.ClientScript.RegisterStartupScript(GetType(), "PageScript", "<script language='javascript'>alert('Successfully Deleted!');</script>");
+        }
       
         foreach (ListItem li in chkUcc.Items)
         {
@@ -118,14 +124,17 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
 
             }
         }
-        oDBEngine.DeleteValue("Trans_ComExchangeTrades", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'AND ComExchangeTrades_TerminalID IN(" + TradeIDs.ToString() + ")");
-        Page.ClientScript.RegisterStartupScript(GetType(), "PageScript", "<script language='javascript'>alert('Successfully Deleted!');</script>");
+        if (TradeIDs != "")
+        {
+            oDBEngine.DeleteValue("Trans_ComExchangeTrades", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'AND ComExchangeTrades_TerminalID IN(" + TradeIDs.ToString() + ")");
+            Page.ClientScript.RegisterStartupScript(GetType(), "PageScript", "<script language='javascript'>alert('Successfully Deleted!');</script>");
+        }
      
         foreach (ListItem li in chkTerminalID.Items)
         {
             li.Selected = false;
         }
-        
+        BindGrid();
     }
     #endregion
 
@@ -151,10 +160,12 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
 
                 }
             }
-
+            if (TradeIDs != "")
+            {
                 oDBEngine.SetFieldValue("Trans_ComExchangeTrades", "ComExchangeTrades_CustomerID='" + txtClient_hidden.Text.Replace("'", "''") + "'", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "' and ComExchangeTrades_CustomerUcc IN(" + TradeIDs.ToString() + ")");
                 oDBEngine.SetFieldValue("Trans_ComExchangeTrades", "ComExchangeTrades_BranchID=Cnt_BranchID from Tbl_master_Contact", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "' and ComExchangeTrades_BranchID is null and ComExchangeTrades_CustomerID=cnt_InternalID and ComExchangeTrades_CustomerID='" + txtClient_hidden.Text.Replace("'", "''") + "'");
                 Page.ClientScript.RegisterStartupScript(GetType(), "PageScript", "<script language='javascript'>alert('Updated Successfully!');</script>");
+            }
         }
         foreach (ListItem li in chkUcc.Items)
         {
@@ -167,6 +178,8 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
     private void BindGrid()
     {
         DataTable dtSagment = new DataTable();
+        if (hdnDate.Value == "")
+            return;
             dtSagment = oDBEngine.GetDataTable("tbl_Master_Contact,TRANS_COMEXCHANGETRADES", " distinct ComExchangeTrades_CustomerUcc,(isnull(cnt_firstname,'')+isnull(cnt_Middlename,'')+isnull(cnt_Lastname,''))as ClientName", "cnt_InternalID=ComExchangeTrades_CustomerID and ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'");
         gridCheque.DataSource = dtSagment.DefaultView;
         gridCheque.DataBind();

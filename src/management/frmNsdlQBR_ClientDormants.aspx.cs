@@ -64,8 +64,7 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
     {
         get
         {
-            // A PageSize of 0 would make the page count in Navigation infinite, so PageSizeTxt
-            // must hold a positive number.
+            // A PageSize of 0 shows one page in Navigation.
             return Convert.ToInt16(ViewState["PageSize"]);
         }
         set
@@ -87,6 +86,7 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
         if (System.Web.HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+            return;
         }
         if (!ClientScript.IsStartupScriptRegistered("Today"))
         {
@@ -123,8 +123,19 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
             hiddendpid.Value = Session["usersegid"].ToString();
         }
         // Runs on every request, including the postback that triggers a button or export handler,
-        // so the grid is queried again before those handlers run.
-        bindfordormant();
+        // so the grid is queried again before those handlers run. A postback keeps its page, page
+        // size and typed go-to page for the pager's handlers.
+        if (!IsPostBack)
+        {
+            bindfordormant();
+        }
+        else if (hiddenSegment.Value == "n" || hiddenSegment.Value == "c")
+        {
+            string goToPage = GoToPageTxt.Text;
+            initialize_viewstate();
+            BindGridView();
+            GoToPageTxt.Text = goToPage;
+        }
     }
 
     protected void ddlSlipType_SelectedIndexChanged(object sender, EventArgs e)
@@ -410,11 +421,20 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
                         seg = "CDSL";
                     }
                     // When both depositories are requested the same command is re-run for the
-                    // other one by swapping only the @dp parameter; every other filter, including
-                    // the holding and end dates chosen for the current segment, stays the same.
+                    // other one with that one's exchange id, main account, holding and end dates
+                    // and @dp; the ViewState values of the current segment are then set again.
+                    string ownSegment = hiddenSegment.Value;
+                    hiddenSegment.Value = seg == "NSDL" ? "n" : "c";
+                    initialize_viewstate();
+                    myCommand.SelectCommand.Parameters["@exchangesegmentid"].Value = ViewState["strdtExchSegId"].ToString();
+                    myCommand.SelectCommand.Parameters["@MainAcId"].Value = ViewState["strMainAcId"].ToString();
+                    myCommand.SelectCommand.Parameters["@where_NsdlHolding_HoldingDateTime"].Value = ViewState["strHoldingDate"];
+                    myCommand.SelectCommand.Parameters["@EndDate"].Value = ViewState["strEndDate"];
                     myCommand.SelectCommand.Parameters.RemoveAt("@dp");
                     myCommand.SelectCommand.Parameters.AddWithValue("@dp", seg);
                     myCommand.Fill(objDs1);
+                    hiddenSegment.Value = ownSegment;
+                    initialize_viewstate();
                     // Rows from the other depository are appended to the current page, so the grid
                     // can show up to twice PageSize rows on one page.
                     objDs.Tables[0].Merge(objDs1.Tables[0]);
@@ -452,15 +472,14 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
         // Example: 101 records at page size 50 gives 3 pages; zero records gives 0, which is
         // raised to 1 below so the pager never shows zero pages.
         double TPages = Math.Ceiling((Convert.ToDouble(totalRecords) / Convert.ToDouble(PageSize)));
-        if (totalRecords == 1 || TPages == 0)
+        if (totalRecords == 1 || TPages == 0 || PageSize == 0)
         {
             TPages = 1;
         }
-        // When all records fit on one page, PageSize is overwritten with the page count, usually
-        // 1, and the new value is kept in ViewState for the next postback.
+        // When all records fit on one page, that one page is the current page.
         if (PageSize > totalRecords)
         {
-            PageSize = (int)TPages;
+            PageNum = (int)TPages;
         }
         GoToPageTxt.Text = PageNum.ToString();
         CurrentPage.Text = PageNum.ToString();
