@@ -45,6 +45,8 @@ public class ImportTests
         await site.Upload("sett.csv", file.Replace("12-Dec-2026", "14-Dec-2026"), ("BtnSave", "Import"));
         Assert.Equal(1L, await Site.Sql("select count(*) from master_settlements where settlements_number = '2026500'"));
         Assert.Equal("2026-12-14", await Site.Sql("select settlements_payoutdate::text from master_settlements where settlements_number = '2026500'"));
+        await site.Upload("sett.csv", file.Replace("10-Dec-2026", "10-Xyz-2026"), ("BtnSave", "Import"));
+        Assert.Matches("alert\\('[^']*Xyz-2026", site.Html);
     }
 
     [Fact]
@@ -56,6 +58,6 @@ public class ImportTests
         await site.Get("management/Import_NSECLSettlementsMap.aspx");
         await site.Upload("debug.csv", "2026501,N,PHARMA,EQ,10-Dec-2026,11-Dec-2026,12-Dec-2026\n", ("BtnSave", "Import"));
         string written = Directory.GetFiles(folder).Except(before).Single();
-        Assert.StartsWith("exec Import_BerkeleyTrades @Module='NSECLSett', @FilePath='", File.ReadAllText(written));
+        Assert.StartsWith("exec Import_NSECL_Settlements @Module='NSECLSett', @FilePath='", File.ReadAllText(written));
     }
 }

@@ -79,8 +79,8 @@ public partial class management_Import_NSECLSettlementsMap : System.Web.UI.Page
                     if (oGenericMethod.CallGeneric_ScalerFunction_Int("GetGlobalSettingsValue", Session["UserSegID"].ToString() + "~" + "GS_DEBUGSTATE") == 1)
                     {
                         string extime = oDBEngine.GetDate().ToString("yyyyMMddHHmmss");
-                        string debugFilename = "../ExportFiles/ServerDebugging/Import_BerkeleyTrades" + extime + ".txt";
-                        oGenericMethod.WriteFile(oGenericStoreProcedure.PrepareExecuteSpContent(spData, "Import_BerkeleyTrades"), debugFilename, false);
+                        string debugFilename = "../ExportFiles/ServerDebugging/Import_NSECL_Settlements" + extime + ".txt";
+                        oGenericMethod.WriteFile(oGenericStoreProcedure.PrepareExecuteSpContent(spData, "Import_NSECL_Settlements"), debugFilename, false);
                     }
                     if (ds.Tables.Count > 0)
                     {
@@ -102,7 +102,7 @@ public partial class management_Import_NSECLSettlementsMap : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-
+            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "JScript15", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "');</script>");
         }
     }
 }
