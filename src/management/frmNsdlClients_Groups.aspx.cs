@@ -83,13 +83,13 @@ public partial class management_frmNsdlClients_Groups : System.Web.UI.Page,Syste
                     System.Web.UI.WebControls.TableCell New_Cell_2 = new System.Web.UI.WebControls.TableCell();
                     System.Web.UI.WebControls.TableCell New_Cell_3 = new System.Web.UI.WebControls.TableCell();
                     System.Web.UI.WebControls.TableRow Row = new System.Web.UI.WebControls.TableRow();
-                    New_Cell_3.HorizontalAlign.Equals("Right");
+                    New_Cell_3.HorizontalAlign = HorizontalAlign.Right;
                     New_Cell_3.Controls.Add(New_Checkbox);
                     Row.Cells.Add(New_Cell_3);
-                    New_Cell_1.HorizontalAlign.Equals("Right");
+                    New_Cell_1.HorizontalAlign = HorizontalAlign.Right;
                     New_Cell_1.Controls.Add(New_Label);
                     Row.Cells.Add(New_Cell_1);
-                    New_Cell_2.HorizontalAlign.Equals("Left");
+                    New_Cell_2.HorizontalAlign = HorizontalAlign.Left;
                     New_Cell_2.Controls.Add(New_DropDown);
                     Row.Cells.Add(New_Cell_2);
                     TableBind.Rows.Add(Row);
@@ -121,7 +121,7 @@ public partial class management_frmNsdlClients_Groups : System.Web.UI.Page,Syste
             {
                 if (chk.Checked == true)
                 {
-                    objEngine.InsurtFieldValue("tbl_trans_group", "grp_groupMaster,grp_contactId,grp_groupType,CreateDate,CreateUser", "'" + SqlQuote(ddl.SelectedItem.Value) + "','" + SqlQuote(HttpContext.Current.Session["usersegid"] + InterNalId) + "','" + SqlQuote(lb.Text) + "','" + Cdate + "','" + Usr + "'");
+                    objEngine.InsurtFieldValue("tbl_trans_group", "grp_groupMaster,grp_contactId,grp_groupType,CreateDate,CreateUser", "'" + SqlQuote(ddl.SelectedItem.Value) + "','" + SqlQuote(HttpContext.Current.Session["usersegid"] + InterNalId) + "','" + SqlQuote(lb.Text) + "','" + Cdate.ToString("yyyy-MM-dd") + "','" + Usr + "'");
 
                 }
             }
