@@ -65,7 +65,7 @@ public class DormantTests
     {
         var site = await Show("4", ("rdbSegSelected", null), ("seg", "rdbSegAll"));
         Assert.Contains("IN30000001", site.Text);
-        Assert.Single(System.Text.RegularExpressions.Regex.Matches(site.Text, "1201060000000001"));
+        Assert.Single(Regex.Matches(site.Text, "1201060000000001"));
         Assert.Contains("1201060000000001 Cdsl Dormant Head Office &nbsp; 700.00", site.Text);
         Assert.Contains("Record in each segment:", site.Text);
     }
