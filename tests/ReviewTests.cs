@@ -18,6 +18,12 @@ public class ReviewTests
         foreach (var value in new[] { "T0", "T1", "T2", "UCC1", "UCC12" })
             Assert.Contains("value=\"" + value + "\"", site.Html);
         Assert.Contains("TradeClient", site.Text);
+        foreach (var empty in new[] { await Review("2026-01-01"), await Site.SignIn() })
+        {
+            await empty.Get("management/Product_Details.aspx");
+            Assert.Contains("Client codes (UCC)", empty.Text);
+            Assert.DoesNotContain("TradeClient", empty.Text);
+        }
     }
 
     [Fact]
