@@ -38,28 +38,22 @@ public partial class management_Import_NSECLSettlementsMap : System.Web.UI.Page
 
     protected void BtnSave_Click(object sender, EventArgs e)
     {
-        String Path = String.Empty;
         oGenericMethod = new GenericMethod();
         oGenericStoreProcedure = new GenericStoreProcedure();
         try
         {
-            string ext = System.IO.Path.GetExtension(OFDSelectFile.FileName);
-            string gaga = System.IO.Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
+            string fullPath = System.IO.Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
             string filename = System.IO.Path.GetFileName(OFDSelectFile.PostedFile.FileName);
 
             string strFileNameExt = Server.MapPath(System.Configuration.ConfigurationManager.AppSettings["SaveCSV"].ToString() + filename);
             OFDSelectFile.PostedFile.SaveAs(strFileNameExt);
 
-            FileInfo TheFilesql = new FileInfo(strFileNameExt);
+            string sqlServerPath = System.IO.Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], filename);
 
-            string DIdsqlServPath = System.IO.Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], filename);
-
-
-            FileInfo TheFile = new FileInfo(strFileNameExt);
             String[] spData = new String[3];
 
 
-            File.Copy(strFileNameExt, DIdsqlServPath, true);
+            File.Copy(strFileNameExt, sqlServerPath, true);
 
             //Upload the file
             if (OFDSelectFile.HasFile)
@@ -70,7 +64,7 @@ public partial class management_Import_NSECLSettlementsMap : System.Web.UI.Page
                 if (Session["userid"] != null)
                 {
                     spData[0] = "Module|" + GenericStoreProcedure.ParamDBType.String + "|100|NSECLSett|" + GenericStoreProcedure.ParamType.requiredParameter;
-                    spData[1] = "FilePath|" + GenericStoreProcedure.ParamDBType.String + "|250|"+ DIdsqlServPath.ToString().Trim() + "|" + GenericStoreProcedure.ParamType.requiredParameter;
+                    spData[1] = "FilePath|" + GenericStoreProcedure.ParamDBType.String + "|250|"+ sqlServerPath.ToString().Trim() + "|" + GenericStoreProcedure.ParamType.requiredParameter;
                     spData[2] = "ModifyUser|" + GenericStoreProcedure.ParamDBType.String + "|50|" + Session["userid"].ToString() + "|" + GenericStoreProcedure.ParamType.requiredParameter;
 
                     DataSet ds = oGenericStoreProcedure.Procedure_DataSet(spData, "Import_NSECL_Settlements");
@@ -97,7 +91,7 @@ public partial class management_Import_NSECLSettlementsMap : System.Web.UI.Page
                     }
                 }
                 if (File.Exists(strFileNameExt)) { File.Delete(strFileNameExt); }
-                if (File.Exists(DIdsqlServPath)) { File.Delete(DIdsqlServPath); }
+                if (File.Exists(sqlServerPath)) { File.Delete(sqlServerPath); }
             }
         }
         catch (Exception ex)
