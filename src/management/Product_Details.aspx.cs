@@ -29,8 +29,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
     {
         if (!IsPostBack)
         {
-            string myPagepath;
-            myPagepath = System.Web.HttpContext.Current.Request.Url.ToString();
+            string myPagepath = System.Web.HttpContext.Current.Request.Url.ToString();
             oDBEngine.Call_CheckPageaccessebility(myPagepath);
         }
 
@@ -60,8 +59,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
 
     void Show()
     {
-        DataSet dsCN = new DataSet();
-        dsCN = (DataSet)Session["ImportDetails"];
+        DataSet dsCN = (DataSet)Session["ImportDetails"];
         if (dsCN == null)
             return;
         if (dsCN.Tables[4].Rows.Count > 0)
@@ -83,21 +81,21 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
     #region Button Click btnUccRemove
     protected void btnUccRemove_Click(object sender, EventArgs e)
     {
-        string TradeIDs = "";
+        string Uccs = "";
         for (int i = 0; i < chkUcc.Items.Count; i++)
         {
             if (chkUcc.Items[i].Selected == true)
             {
-                if (TradeIDs == "")
-                    TradeIDs = "'" + chkUcc.Items[i].Text.Replace("'", "''") + "'";
+                if (Uccs == "")
+                    Uccs = "'" + chkUcc.Items[i].Text.Replace("'", "''") + "'";
                 else
-                    TradeIDs = TradeIDs + "," + "'" + chkUcc.Items[i].Text.Replace("'", "''") + "'";
+                    Uccs = Uccs + "," + "'" + chkUcc.Items[i].Text.Replace("'", "''") + "'";
 
             }
         }
-        if (TradeIDs != "")
+        if (Uccs != "")
         {
-            oDBEngine.DeleteValue("Trans_ComExchangeTrades", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'AND ComExchangeTrades_CustomerUCC IN(" + TradeIDs.ToString() + ")");
+            oDBEngine.DeleteValue("Trans_ComExchangeTrades", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'AND ComExchangeTrades_CustomerUCC IN(" + Uccs.ToString() + ")");
             Page.ClientScript.RegisterStartupScript(GetType(), "PageScript", "<script language='javascript'>alert('Successfully Deleted!');</script>");
         }
       
@@ -112,21 +110,21 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
     #region Button Click btnTerminalIDRemove
     protected void btnTerminalIDRemove_Click(object sender, EventArgs e)
     {
-        string TradeIDs = "";
+        string TerminalIDs = "";
         for (int i = 0; i < chkTerminalID.Items.Count; i++)
         {
             if (chkTerminalID.Items[i].Selected == true)
             {
-                if (TradeIDs == "")
-                    TradeIDs = "'" + chkTerminalID.Items[i].Text.Replace("'", "''") + "'";
+                if (TerminalIDs == "")
+                    TerminalIDs = "'" + chkTerminalID.Items[i].Text.Replace("'", "''") + "'";
                 else
-                    TradeIDs = TradeIDs + "," + "'" + chkTerminalID.Items[i].Text.Replace("'", "''") + "'";
+                    TerminalIDs = TerminalIDs + "," + "'" + chkTerminalID.Items[i].Text.Replace("'", "''") + "'";
 
             }
         }
-        if (TradeIDs != "")
+        if (TerminalIDs != "")
         {
-            oDBEngine.DeleteValue("Trans_ComExchangeTrades", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'AND ComExchangeTrades_TerminalID IN(" + TradeIDs.ToString() + ")");
+            oDBEngine.DeleteValue("Trans_ComExchangeTrades", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'AND ComExchangeTrades_TerminalID IN(" + TerminalIDs.ToString() + ")");
             Page.ClientScript.RegisterStartupScript(GetType(), "PageScript", "<script language='javascript'>alert('Successfully Deleted!');</script>");
         }
      
@@ -148,21 +146,21 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
         
         if (txtClient.Text != "")
         {
-            string TradeIDs = "";
+            string Uccs = "";
             for (int i = 0; i < chkUcc.Items.Count; i++)
             {
                 if (chkUcc.Items[i].Selected == true)
                 {
-                    if (TradeIDs == "")
-                        TradeIDs = "'" + chkUcc.Items[i].Text.Replace("'", "''") + "'";
+                    if (Uccs == "")
+                        Uccs = "'" + chkUcc.Items[i].Text.Replace("'", "''") + "'";
                     else
-                        TradeIDs = TradeIDs + "," + "'" + chkUcc.Items[i].Text.Replace("'", "''") + "'";
+                        Uccs = Uccs + "," + "'" + chkUcc.Items[i].Text.Replace("'", "''") + "'";
 
                 }
             }
-            if (TradeIDs != "")
+            if (Uccs != "")
             {
-                oDBEngine.SetFieldValue("Trans_ComExchangeTrades", "ComExchangeTrades_CustomerID='" + txtClient_hidden.Text.Replace("'", "''") + "'", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "' and ComExchangeTrades_CustomerUcc IN(" + TradeIDs.ToString() + ")");
+                oDBEngine.SetFieldValue("Trans_ComExchangeTrades", "ComExchangeTrades_CustomerID='" + txtClient_hidden.Text.Replace("'", "''") + "'", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "' and ComExchangeTrades_CustomerUcc IN(" + Uccs.ToString() + ")");
                 oDBEngine.SetFieldValue("Trans_ComExchangeTrades", "ComExchangeTrades_BranchID=Cnt_BranchID from Tbl_master_Contact", "ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "' and ComExchangeTrades_BranchID is null and ComExchangeTrades_CustomerID=cnt_InternalID and ComExchangeTrades_CustomerID='" + txtClient_hidden.Text.Replace("'", "''") + "'");
                 Page.ClientScript.RegisterStartupScript(GetType(), "PageScript", "<script language='javascript'>alert('Updated Successfully!');</script>");
             }
@@ -177,11 +175,10 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page, Syste
     }
     private void BindGrid()
     {
-        DataTable dtSagment = new DataTable();
         if (hdnDate.Value == "")
             return;
-            dtSagment = oDBEngine.GetDataTable("tbl_Master_Contact,TRANS_COMEXCHANGETRADES", " distinct ComExchangeTrades_CustomerUcc,(isnull(cnt_firstname,'')+isnull(cnt_Middlename,'')+isnull(cnt_Lastname,''))as ClientName", "cnt_InternalID=ComExchangeTrades_CustomerID and ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'");
-        gridCheque.DataSource = dtSagment.DefaultView;
+        DataTable dtClients = oDBEngine.GetDataTable("tbl_Master_Contact,TRANS_COMEXCHANGETRADES", " distinct ComExchangeTrades_CustomerUcc,(isnull(cnt_firstname,'')+isnull(cnt_Middlename,'')+isnull(cnt_Lastname,''))as ClientName", "cnt_InternalID=ComExchangeTrades_CustomerID and ComExchangeTrades_TradeDate='" + Convert.ToDateTime(hdnDate.Value).ToString("yyyy-MM-dd") + "' AND ComExchangeTrades_CompanyID='" + HttpContext.Current.Session["LastCompany"].ToString().Trim() + "' AND ComExchangeTrades_Segment='" + HttpContext.Current.Session["usersegid"].ToString().Trim() + "'");
+        gridCheque.DataSource = dtClients.DefaultView;
         gridCheque.DataBind();
     
     }
