@@ -33,11 +33,3 @@ namespace EReporting
     {
     }
 }
-
-namespace ExportCSV.Classes
-{
-    /// <summary>The CSV import helper; the NSE scrip page only creates it.</summary>
-    public class ClsSQLCSV
-    {
-    }
-}

@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using System.IO;
 using System.Data.OleDb;
-using ExportCSV.Classes;
 
 
 public partial class management_frmScriptIsinNSE : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
@@ -82,9 +81,6 @@ public partial class management_frmScriptIsinNSE : System.Web.UI.Page, System.We
 
                     if (IsValidFile(FICSVold))
                     {
-                        ClsSQLCSV SqlBO = new ClsSQLCSV();
-                        DBEngine objengine = new DBEngine(ConfigurationSettings.AppSettings["DBConnectionDefault"]);
-
                         if (Session["userid"] != null)
                         {
 
