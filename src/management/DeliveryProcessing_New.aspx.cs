@@ -158,7 +158,7 @@ public partial class management_DeliveryProcessing_New : System.Web.UI.Page, Sys
 
     protected string GetRowColor(int i)
     {
-        if (i++ % 2 == 0)
+        if (i % 2 == 0)
         {
             return "#fff0f5";
         }
@@ -216,8 +216,7 @@ public partial class management_DeliveryProcessing_New : System.Web.UI.Page, Sys
     #region Current Activity
     private void FnCheckCurrentActivity(DataSet ds)
     {
-        String stringDataHeader = string.Empty;
-        stringDataHeader = "<table width=\"100%\" border=" + Convert.ToChar(34) + 1 + Convert.ToChar(34)
+        String stringDataHeader = "<table width=\"100%\" border=" + Convert.ToChar(34) + 1 + Convert.ToChar(34)
                     + " cellpadding=" + 0 + " cellspacing=" + 0
                     + " class=" + Convert.ToChar(34) + "gridcellleft" + Convert.ToChar(34) + ">";
 
@@ -261,8 +260,7 @@ public partial class management_DeliveryProcessing_New : System.Web.UI.Page, Sys
     #region Check Bills
     private void FnBillsCheck(DataSet ds)
     {
-        String stringDataHeader = string.Empty;
-        stringDataHeader = "<table width=\"100%\" border=" + Convert.ToChar(34) + 1 + Convert.ToChar(34)
+        String stringDataHeader = "<table width=\"100%\" border=" + Convert.ToChar(34) + 1 + Convert.ToChar(34)
                     + " cellpadding=" + 0 + " cellspacing=" + 0
                     + " class=" + Convert.ToChar(34) + "gridcellleft" + Convert.ToChar(34) + ">";
 
@@ -423,9 +421,7 @@ public partial class management_DeliveryProcessing_New : System.Web.UI.Page, Sys
         grdHoldBackRelease.DataBind();
 
         #region Display Records
-        String stringDataHeader = string.Empty;
-        
-        stringDataHeader = "<table width=\"50%\" border=" + Convert.ToChar(34) + 1 + Convert.ToChar(34)
+        String stringDataHeader = "<table width=\"50%\" border=" + Convert.ToChar(34) + 1 + Convert.ToChar(34)
                     + " cellpadding=" + 0 + " cellspacing=" + 0
                     + " class=" + Convert.ToChar(34) + "gridcellleft" + Convert.ToChar(34) + ">";
 
@@ -539,9 +535,7 @@ public partial class management_DeliveryProcessing_New : System.Web.UI.Page, Sys
         }
 
         // Pass as xml
-        String xmlBillParent;
-
-        xmlBillParent = oconverter.ConvertDataTableToXML(clientPayoutData);
+        String xmlBillParent = oconverter.ConvertDataTableToXML(clientPayoutData);
 
 
 

@@ -109,8 +109,7 @@ public partial class management_frmNsdlClients_Groups : System.Web.UI.Page,Syste
         {
           
             System.Web.UI.WebControls.Table TO=(System.Web.UI.WebControls.Table)TablePanel.FindControl("TableBind");
-            System.Web.UI.WebControls.Label lb = new System.Web.UI.WebControls.Label();
-            lb = (System.Web.UI.WebControls.Label)TO.FindControl("lbl" + i.ToString());
+            System.Web.UI.WebControls.Label lb = (System.Web.UI.WebControls.Label)TO.FindControl("lbl" + i.ToString());
             System.Web.UI.WebControls.CheckBox chk = (System.Web.UI.WebControls.CheckBox)TO.FindControl("chk" + i.ToString());
             System.Web.UI.WebControls.DropDownList ddl =(System.Web.UI.WebControls.DropDownList)TO.FindControl("ddl" + i.ToString());
             ddl.Width.Equals(500);

@@ -186,8 +186,8 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
         sData = sData + "&AsOnDate=" + HttpUtility.UrlEncode(Convert.ToString(dtexec.Value));
         sData = sData + "&NoofMonth=" + HttpUtility.UrlEncode(txtdormant.Text);
         sData = sData + "&exchangesegmentid=" + ViewState["strdtExchSegId"].ToString();
-        string brachid = System.Web.HttpContext.Current.Session["userbranchHierarchy"].ToString();
-        sData = sData + "&branchid=" + brachid;
+        string branchid = System.Web.HttpContext.Current.Session["userbranchHierarchy"].ToString();
+        sData = sData + "&branchid=" + branchid;
         sData = sData + "&MainAcId=" + ViewState["strMainAcId"].ToString();
         sData = sData + "&CompanyID=" + System.Web.HttpContext.Current.Session["LastCompany"].ToString();
         sData = sData + "&FinYear=" + System.Web.HttpContext.Current.Session["LastFinYear"].ToString();
@@ -211,8 +211,7 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
             }
         }
 
-        string newWin;
-        newWin = "../management/frmNsdlQBR_ExporttoExcelFrame.aspx?" + sData;
+        string newWin = "../management/frmNsdlQBR_ExporttoExcelFrame.aspx?" + sData;
         // The URL is JavaScript-encoded because it is placed inside a single-quoted script string.
         string OpenWindow = "window.open('" + HttpUtility.JavaScriptStringEncode(newWin) + "', '_blank', 'height=200,width=400,left=400,top=400,screenX=400,screenY=400,status=yes,toolbar=no,menubar=no,location=no,scrollbars=yes,resizable=no,titlebar=no' );";
 
@@ -391,8 +390,8 @@ public partial class management_frmNsdlQBR_ClientDormants : System.Web.UI.Page, 
                 myCommand.SelectCommand.Parameters.AddWithValue("@AsOnDate", dtexec.Value);
                 myCommand.SelectCommand.Parameters.AddWithValue("@NoofMonth", txtdormant.Text);
                 myCommand.SelectCommand.Parameters.AddWithValue("@exchangesegmentid", ViewState["strdtExchSegId"].ToString());
-                string brachid = System.Web.HttpContext.Current.Session["userbranchHierarchy"].ToString();
-                myCommand.SelectCommand.Parameters.AddWithValue("@branchid", brachid);
+                string branchid = System.Web.HttpContext.Current.Session["userbranchHierarchy"].ToString();
+                myCommand.SelectCommand.Parameters.AddWithValue("@branchid", branchid);
                 myCommand.SelectCommand.Parameters.AddWithValue("@MainAcId", ViewState["strMainAcId"].ToString());
                 myCommand.SelectCommand.Parameters.AddWithValue("@CompanyID", System.Web.HttpContext.Current.Session["LastCompany"].ToString());
                 myCommand.SelectCommand.Parameters.AddWithValue("@FinYear", System.Web.HttpContext.Current.Session["LastFinYear"].ToString());
